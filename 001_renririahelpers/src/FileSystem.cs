@@ -121,7 +121,7 @@ namespace renriria.helpers
         {
             get
             {
-                return (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\ffmpeg.exe").Replace("file:\\", "");
+                return Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath), "ffmpeg.exe");
             }
         }
 

@@ -24,8 +24,7 @@ namespace renriria.serviceinstaller
                 String location = string.Empty;
                 String service_name = string.Empty;
                 bool uninstall = false;
-                // Scanning stops at the first /i or /u, so /n only counts when it comes before
-                // them.
+                // All arguments are read, so /n counts before or after /i or /u.
                 foreach (string arg in args)
                 {
                     if (arg.ToLower() == "/i")
@@ -33,13 +32,11 @@ namespace renriria.serviceinstaller
                         // A flag given as the last argument makes this index throw; the catch then
                         // prints the usage text.
                         location = args[count + 1];
-                        break;
                     }
                     else if (arg.ToLower() == "/u")
                     {
                         uninstall = true;
                         location = args[count + 1];
-                        break;
                     }
                     else if (arg.ToLower() == "/n")
                     {
