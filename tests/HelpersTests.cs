@@ -7,10 +7,18 @@ using Xunit;
 
 namespace renriria.tests
 {
-    public class HelpersTests
+    public class HelpersTests : IDisposable
     {
         readonly FileSystem fileSystem = new FileSystem();
         readonly string temp = Path.Combine(Path.GetTempPath(), "renriria " + Guid.NewGuid());
+
+        public void Dispose()
+        {
+            if (Directory.Exists(temp))
+            {
+                Directory.Delete(temp, true);
+            }
+        }
 
         [Fact]
         public void ChromiumShowsStartAddressAndNavigates()

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using renriria.helpers;
 using Xunit;
 
 namespace renriria.tests
@@ -9,7 +11,7 @@ namespace renriria.tests
     /// Runs the installer's own entry point against the stand-in SCM (stubs/sc.exe on PATH) in a
     /// fresh folder.
     /// </summary>
-    public class InstallerTests
+    public class InstallerTests : IDisposable
     {
         static readonly string Exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DB Library Service.exe");
         const string Service = "DB Library Service";
@@ -18,6 +20,14 @@ namespace renriria.tests
         public InstallerTests()
         {
             Environment.SetEnvironmentVariable("SC_ROOT", root);
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(root))
+            {
+                Directory.Delete(root, true);
+            }
         }
 
         static string Run(params string[] args)
@@ -70,6 +80,24 @@ namespace renriria.tests
             Assert.StartsWith("Error: [SC] CreateService FAILED 1073:", output);
             Assert.Contains("The specified service already exists.", output);
             Assert.Contains("Syntax: /i [EXE location] /n [Service Name]", output);
+        }
+
+        [Fact]
+        public void StartServiceTimesOutWhenTheServiceNeverRuns()
+        {
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "sc.exe"), "#!/bin/sh\necho 'STATE : 2  START_PENDING'\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(root, "sc.exe") + "\"").WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", root + Path.PathSeparator + path);
+            try
+            {
+                Assert.Throws<System.ServiceProcess.TimeoutException>(() => Services.StartService(Service, 300));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
 
         [Theory]
