@@ -36,16 +36,16 @@ namespace renriria.tests
             chromium.Navigate("HTTPS://example.org/a");
             Assert.Equal("HTTPS://example.org/a", chromium.Address());
             chromium.Navigate("funny cats");
-            Assert.Equal("https://www.youtube.com/results?search_query=funny cats", chromium.Address());
+            Assert.Equal("https://www.youtube.com/results?search_query=funny%20cats", chromium.Address());
             chromium.Navigate("the end.");
-            Assert.Equal("https://www.youtube.com/results?search_query=the end.", chromium.Address());
+            Assert.Equal("https://www.youtube.com/results?search_query=the%20end.", chromium.Address());
 
             chromium.Back();
             chromium.Back();
             Assert.Equal("HTTPS://example.org/a", chromium.Address());
             chromium.Forward();
             chromium.Reload();
-            Assert.Equal("https://www.youtube.com/results?search_query=funny cats", chromium.Address());
+            Assert.Equal("https://www.youtube.com/results?search_query=funny%20cats", chromium.Address());
         }
 
         [Fact]
@@ -56,6 +56,11 @@ namespace renriria.tests
             Process.Start("ffmpeg", "-v error -f lavfi -i sine=d=0.5 -f lavfi -i color=s=32x32:d=0.5 -shortest \"" + mp4 + "\"").WaitForExit();
             new Converter().ToWavFormat(mp4, wav);
             Assert.Equal("RIFF", File.ReadAllText(wav).Substring(0, 4));
+
+            string ffmpeg = fileSystem.FFMPEGPath;
+            File.Move(ffmpeg, ffmpeg + ".away");
+            try { Assert.Throws<System.ComponentModel.Win32Exception>(() => new Converter().ToWavFormat(mp4, wav)); }
+            finally { File.Move(ffmpeg + ".away", ffmpeg); }
         }
 
         [Fact]

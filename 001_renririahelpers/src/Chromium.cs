@@ -76,7 +76,7 @@ namespace renriria.helpers
             }
             else
             {
-                this.Browser.Load("https://www.youtube.com/results?search_query=" + url);
+                this.Browser.Load("https://www.youtube.com/results?search_query=" + System.Uri.EscapeDataString(url));
             }
         }
 

@@ -43,6 +43,7 @@ namespace renriria.helpers
             }
             catch (Exception)
             {
+                throw;
             }
 
             // Release the resources held by the process.
