@@ -1,6 +1,5 @@
 using CefSharp;
 using CefSharp.WinForms;
-using Process = System.Diagnostics.Process;
 
 namespace renriria.helpers
 {

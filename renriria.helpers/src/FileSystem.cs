@@ -179,8 +179,7 @@ namespace renriria.helpers
         public string WebServiceUpdateUrl()
         {
             string url = "http://updates.example/ghost/api/v0.1/checkforupdate/?currentVersion=" + Version.Get();
-            FileSystem fileSystem = new FileSystem();
-            fileSystem.Debug("Url: " + url, false);
+            this.Debug("Url: " + url, false);
             return url;
         }
 
@@ -315,8 +314,7 @@ namespace renriria.helpers
                 info.Found = false;
                 info.Version = String.Empty;
                 info.Arguments = String.Empty;
-                FileSystem fileSystem = new FileSystem();
-                fileSystem.Debug("Error: " + ex.Message, false);
+                this.Debug("Error: " + ex.Message, false);
             }
             return info;
         }
@@ -345,8 +343,7 @@ namespace renriria.helpers
         /// </summary>
         public void ClearDirectory(string path)
         {
-            FileSystem fileSystem = new FileSystem();
-            fileSystem.Debug("Clear Directory: " + path, false);
+            this.Debug("Clear Directory: " + path, false);
             DirectoryInfo directory = new DirectoryInfo(path);
             foreach (FileInfo file in directory.GetFiles())
             {
@@ -365,8 +362,7 @@ namespace renriria.helpers
         }
         public void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
         {
-            FileSystem fileSystem = new FileSystem();
-            fileSystem.Debug("Copy Directory. From: " + sourceDirName + " To: " + destDirName, false);
+            this.Debug("Copy Directory. From: " + sourceDirName + " To: " + destDirName, false);
             // Get the subdirectories for the specified directory.
             DirectoryInfo dir = new DirectoryInfo(sourceDirName);
 
